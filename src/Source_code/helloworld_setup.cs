@@ -59,8 +59,8 @@ namespace HelloWorld
             try
             {
                 PluginName = "NaviRunner";
-                PluginPath = @"plugins\" + PluginName + @"\";
-                PluginPathLanguages = PluginPath + @"Languages\";
+                PluginPath = @"plugins/" + PluginName + @"/";
+                PluginPathLanguages = PluginPath + @"Languages/";
 
                 ConfigurationFile = "config.xml";
                 ConfigSection = "/APPCONFIG/";
@@ -69,7 +69,7 @@ namespace HelloWorld
                 LanguageControlSection = "/APPLANG/NaviRunner/";
 
                 LogFile = "helloworld_setup.log";
-                LogFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + @"\Centrafuse\Plugins\" +PluginName + @"\" + LogFile;
+                LogFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + @"/Centrafuse/plugins/" +PluginName + @"/" + LogFile;
 
                 totalpages = 4; //increment if more pages
 
@@ -82,7 +82,7 @@ namespace HelloWorld
 
                 buildControls();
 
-                configfilepath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + @"\Centrafuse\" + PluginPath + ConfigurationFile;
+                configfilepath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + @"/Centrafuse/" + PluginPath + ConfigurationFile;
 
                 CF_loadConfig(configfilepath);
                 CF_loadLang(PluginPathLanguages + pluginConfig.readPluginField("/APPCONFIG/APPLANG") + ".xml");
@@ -582,7 +582,7 @@ namespace HelloWorld
 
                 if (result == DialogResult.OK)
                 {
-                    configxml.Save(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + @"\Centrafuse\" + PluginPath + ConfigurationFile);
+                    configxml.Save(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + @"/Centrafuse/" + PluginPath + ConfigurationFile);
                     languagexml.Save(PluginPathLanguages + configxml.SelectSingleNode("/APPCONFIG/APPLANG").InnerText + ".xml");
 
                     this.DialogResult = DialogResult.OK;

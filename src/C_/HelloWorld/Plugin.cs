@@ -100,10 +100,10 @@ namespace HelloWorld
             try
             {
                 PluginName = "NaviRunner";
-                PluginPath = @"plugins\" + PluginName + @"\";
-                PluginPathSkins = PluginPath + @"Skins\";
-                PluginPathLanguages = PluginPath + @"Languages\";
-                PluginPathIcons = PluginPath + @"Icons\";
+                PluginPath = @"plugins/" + PluginName + @"/";
+                PluginPathSkins = PluginPath + @"Skins/";
+                PluginPathLanguages = PluginPath + @"Languages/";
+                PluginPathIcons = PluginPath + @"Icons/";
                 ConfigurationFile = "config.xml";
                 ConfigSection = "/APPCONFIG/";
                 LanguageSection = "/APPLANG/" + PluginName + "/";
@@ -111,8 +111,8 @@ namespace HelloWorld
                 ImageFolderIndex = 0;
                 ImageEmptyIndex = 1;
 
-                LogFilePath = System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Centrafuse\\Plugins\\";
-                LogFilePath += PluginName + "\\" + LogFile;
+                LogFilePath = System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/Centrafuse/plugins/";
+                LogFilePath += PluginName + "/" + LogFile;
                 igo8_run_on_startup = false;
                 igo8_sound_mute = false;
                 igo8_wnd_show_button = false;
@@ -186,7 +186,7 @@ namespace HelloWorld
             XmlDocument desconfigxml = null;
             XmlDocument deslangxml = null;
 
-            config = System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Centrafuse\\" + PluginPath + ConfigurationFile;
+            config = System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/Centrafuse/" + PluginPath + ConfigurationFile;
             CF_loadConfig(config);
 
             WriteLog("startup");
@@ -297,10 +297,10 @@ namespace HelloWorld
                 skinpath = PluginPathSkins + currentSkin;
 
                 //**Set skin path as first item
-                CF_initSkin(skinpath + "\\skin.xml");
+                CF_initSkin(skinpath + "/skin.xml");
 
 
-                CF_loadImages(skinpath + "\\HelloWorld_off.png", skinpath + "\\HelloWorld_down.png");
+                CF_loadImages(skinpath + "/HelloWorld_off.png", skinpath + "/HelloWorld_down.png");
 
                 ScalePlugin();
             }
@@ -352,17 +352,17 @@ namespace HelloWorld
             if (System.IO.File.Exists(PluginPathLanguages + language + ".xml"))
             {
                 xmlLangType = new XmlDocument();
-                xmlLangType.Load(System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Centrafuse\\" + PluginPath + ConfigurationFile);
+                xmlLangType.Load(System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/Centrafuse/" + PluginPath + ConfigurationFile);
                 xmlLangType.SelectSingleNode("/APPCONFIG/APPLANG").InnerText = HttpUtility.HtmlEncode(language);
-                xmlLangType.Save(System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Centrafuse\\" + PluginPath + ConfigurationFile);
+                xmlLangType.Save(System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/Centrafuse/" + PluginPath + ConfigurationFile);
             }
 
             if (System.IO.Directory.Exists(PluginPathSkins + skin))
             {
                 xmlSkinType = new XmlDocument();
-                xmlSkinType.Load(System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Centrafuse\\" + PluginPath + ConfigurationFile);
+                xmlSkinType.Load(System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/Centrafuse/" + PluginPath + ConfigurationFile);
                 xmlSkinType.SelectSingleNode("/APPCONFIG/SKIN").InnerText = HttpUtility.HtmlEncode(skin);
-                xmlSkinType.Save(System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Centrafuse\\" + PluginPath + ConfigurationFile);
+                xmlSkinType.Save(System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/Centrafuse/" + PluginPath + ConfigurationFile);
             }
 
             LoadSettings();
@@ -601,13 +601,13 @@ namespace HelloWorld
             configver = null;
             try
             {
-                fullPath = System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Centrafuse\\" + PluginPath + ConfigurationFile;
+                fullPath = System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/Centrafuse/" + PluginPath + ConfigurationFile;
 
                 
 				// Check for Config Dir
-                if (!Directory.Exists(System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Centrafuse\\Plugins\\" + PluginName))
+                if (!Directory.Exists(System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/Centrafuse/plugins/" + PluginName))
                 {
-                    Directory.CreateDirectory(System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Centrafuse\\Plugins\\" + PluginName);
+                    Directory.CreateDirectory(System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/Centrafuse/plugins/" + PluginName);
                 }
                 
                 needToAdd = false;
@@ -653,7 +653,7 @@ namespace HelloWorld
                                  "    <SKIN>" + "Aura" + "</SKIN>\r\n" +
                                  "    <APPLANG>" + "English" + "</APPLANG>\r\n" +
                                  "    <LOGEVENTS>" + "False" + "</LOGEVENTS>\r\n" +
-                                 "    <_iGO8_EXE_PATH> " + "</_iGO8_EXE_PATH>\r\n" +
+                                 "    <_iGO8_EXE_PATH>" + "</_iGO8_EXE_PATH>\r\n" +
                                  "    <_iGO8_FULLSCREEN>" + "True" + "</_iGO8_FULLSCREEN>\r\n" +
                                  "    <_iGO8_EXE_ONSTATRTUP>" + "False" + "</_iGO8_EXE_ONSTATRTUP>\r\n" +
                                  "    <_iGO8_SOUND_MUTE>" + "True" + "</_iGO8_SOUND_MUTE>\r\n" +
@@ -735,7 +735,7 @@ namespace HelloWorld
                 igo8_sound_mute = Convert.ToBoolean(pluginConfig.readPluginField("/APPCONFIG/_iGO8_SOUND_MUTE"));
 
 
-                configPath = PluginPathSkins + currentSkin + "\\skin.xml";
+                configPath = PluginPathSkins + currentSkin + "/skin.xml";
 
                 igo8_skin_sf_x = pluginSkinReader.skinWidthRatio;
                 igo8_skin_sf_y = pluginSkinReader.skinHeightRatio;
@@ -986,8 +986,8 @@ namespace HelloWorld
             string tmp_str;
 
             tmp_str = null;
-            tmp_path = "Skins\\" + currentSkin + "\\icons\\";
-            curent_skin_path = PluginPathSkins + currentSkin + "\\";
+            tmp_path = "Skins/" + currentSkin + "/icons/";
+            curent_skin_path = PluginPathSkins + currentSkin + "/";
 
 
             igo8_buttons = new c_igo8_button[8];
@@ -1044,9 +1044,9 @@ namespace HelloWorld
             igo8_button_wnd_x = Convert.ToInt32(pluginConfig.readPluginField("APPCONFIG/_iGO8_BUTTON_WND_X"));
             igo8_button_wnd_y = Convert.ToInt32(pluginConfig.readPluginField("APPCONFIG/_iGO8_BUTTON_WND_Y"));
 
-            if (System.IO.File.Exists(curent_skin_path + "\\button_1_trs.png"))
+            if (System.IO.File.Exists(curent_skin_path + "/button_1_trs.png"))
             {
-                igo8_bitmap = new Bitmap(curent_skin_path + "\\button_1_trs.png");
+                igo8_bitmap = new Bitmap(curent_skin_path + "/button_1_trs.png");
                 igo8_button_dx = igo8_bitmap.Width;
                 igo8_button_dy = igo8_bitmap.Height;
             }
@@ -1056,17 +1056,17 @@ namespace HelloWorld
             }
 
             dlgGetStr = PluginPathSkins + currentSkin;
-            if (System.IO.File.Exists(dlgGetStr + "\\l_panel.png"))
+            if (System.IO.File.Exists(dlgGetStr + "/l_panel.png"))
             {
-                igo8_lp_bitmap = new Bitmap(dlgGetStr + "\\l_panel.png");
+                igo8_lp_bitmap = new Bitmap(dlgGetStr + "/l_panel.png");
             }
             else
             {
                 igo8_plugin_files_ok = false;
             }
-            if (System.IO.File.Exists(dlgGetStr + "\\r_panel.png"))
+            if (System.IO.File.Exists(dlgGetStr + "/r_panel.png"))
             {
-                igo8_rp_bitmap = new Bitmap(dlgGetStr + "\\r_panel.png");
+                igo8_rp_bitmap = new Bitmap(dlgGetStr + "/r_panel.png");
             }
             else
             {
@@ -1149,7 +1149,7 @@ namespace HelloWorld
         {
             XmlDocument doc = null;
             doc = new XmlDocument();
-            doc.Load(System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Centrafuse\\" + PluginPath + ConfigurationFile);
+            doc.Load(System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/Centrafuse/" + PluginPath + ConfigurationFile);
 
             doc.SelectSingleNode("APPCONFIG/_iGO8_BUTTON_X").InnerText = HttpUtility.HtmlEncode(igo8_button_x.ToString());
             doc.SelectSingleNode("APPCONFIG/_iGO8_BUTTON_Y").InnerText = HttpUtility.HtmlEncode(igo8_button_y.ToString());
@@ -1165,9 +1165,9 @@ namespace HelloWorld
             doc.SelectSingleNode("APPCONFIG/_iGO8_BP_SHOW").InnerText = HttpUtility.HtmlEncode(igo8_bp_show.ToString());
             doc.SelectSingleNode("APPCONFIG/_iGO8_WND_BTN_SHOW").InnerText = HttpUtility.HtmlEncode(igo8_wnd_show_button.ToString());
 
-            doc.Save(System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Centrafuse\\" + PluginPath + ConfigurationFile);
+            doc.Save(System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/Centrafuse/" + PluginPath + ConfigurationFile);
             
-            CF_loadConfig(System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Centrafuse\\" + PluginPath + ConfigurationFile);
+            CF_loadConfig(System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/Centrafuse/" + PluginPath + ConfigurationFile);
         }
 
         private void igo8_exited(object sender, System.EventArgs e)
@@ -1221,6 +1221,7 @@ namespace HelloWorld
             if (null != igo8_proc)
             {
                 igo8_proc.Close();
+                igo8_proc = null;
             }
             if (null != im)
             {

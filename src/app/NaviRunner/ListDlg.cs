@@ -28,8 +28,8 @@ namespace HelloWorld
             try
             {
                 PluginName = "NaviRunner";
-                PluginPath = "plugins\\" + PluginName + "\\";
-                PluginPathSkins = PluginPath + "Skins\\";
+                PluginPath = "plugins/" + PluginName + "/";
+                PluginPathSkins = PluginPath + "Skins/";
                 seperator = new char[1];
                 seperator[0] = ',';
                 arrValues = strValues.Split(seperator, System.StringSplitOptions.RemoveEmptyEntries);
@@ -47,10 +47,10 @@ namespace HelloWorld
             try
             {
                 VisibleChanged += new EventHandler(favorites_VisibleChanged);
-                CF_loadConfig(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Centrafuse\Plugins\" + PluginName + @"\config.xml");
+                CF_loadConfig(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"/Centrafuse/plugins/" + PluginName + @"/config.xml");
                 currentSkin = pluginConfig.readPluginField("/APPCONFIG/SKIN");
-                if (!Directory.Exists("plugins/" + PluginName + "/skins/" + currentSkin)) currentSkin = "Aura";
-                CF_loadLang("plugins/" + PluginName + "/languages/" + pluginConfig.readPluginField("/APPCONFIG/APPLANG") + ".xml");
+                if (!Directory.Exists("plugins/" + PluginName + "/Skins/" + currentSkin)) currentSkin = "Aura";
+                CF_loadLang("plugins/" + PluginName + "/Languages/" + pluginConfig.readPluginField("/APPCONFIG/APPLANG") + ".xml");
                 list = new skinListbox();
                 list.SelectedIndexChanged += new EventHandler(list_SelectedIndexChanged);
                 list.ListKeyDown += new KeyEventHandler(list_ListKeyDown);
@@ -84,11 +84,11 @@ namespace HelloWorld
                 {
                     pluginDisplay = 1;
                 }
-                CF_initSkin("plugins/" + PluginName + "/skins/" + currentSkin + "/skin.xml");
+                CF_initSkin("plugins/" + PluginName + "/Skins/" + currentSkin + "/skin.xml");
 
                 CF_createListView("LSTMAIN", list);
 
-                CF_loadImages("plugins/" + PluginName + "/skins/" + currentSkin + "/SimpleListDlg_off.png", "plugins/" + PluginName + "/skins/" + currentSkin + "/SimpleListDlg_down.png");
+                CF_loadImages("plugins/" + PluginName + "/Skins/" + currentSkin + "/SimpleListDlg_off.png", "plugins/" + PluginName + "/Skins/" + currentSkin + "/SimpleListDlg_down.png");
 
                 CF_createLabel("LBLTITLE");
                 CF_createLabel("LBLHEADER");
