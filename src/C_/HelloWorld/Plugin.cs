@@ -1211,6 +1211,7 @@ namespace HelloWorld
             }
             if (close_fl && null != igo8_proc)
             {
+                igo8_proc.Exited -= new EventHandler(igo8_exited);
                 igo8_proc.Kill();
                 igo8_proc.WaitForExit(5000);
             }
