@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Drawing;
+using System.IO;
 using Xunit;
 using static NaviRunner.Tests.Harness;
 
@@ -36,6 +37,25 @@ namespace NaviRunner.Tests
         }
 
         [Fact]
+        public void MissingPluginImagesStartNothing()
+        {
+            string skin = Install + "plugins/NaviRunner/Skins/Bare/";
+            Directory.CreateDirectory(skin);
+            File.Copy(Install + "plugins/NaviRunner/Skins/Aura/skin.xml", skin + "skin.xml", true);
+            try
+            {
+                h.Configure("_iGO8_EXE_PATH=" + Exe, "LOGEVENTS=True");
+                h.ConfigureFile(h.Data + "Centrafuse/config.xml", "SKIN=Bare");
+                h.Run(() => Click("Host", "Navi Runner"), () => Assert.Null(Igo8));
+                Assert.Contains("iGO8 not started: plug-in files missing", h.Log);
+            }
+            finally
+            {
+                Directory.Delete(skin, true);
+            }
+        }
+
+        [Fact]
         public void ShortTapOnTheButtonGoesHomeAndLongPressSwitchesToWindowedWithPanels()
         {
             int panel = 0, phone = 0;
@@ -55,10 +75,11 @@ namespace NaviRunner.Tests
             int id = 0;
             h.Configure("_iGO8_EXE_PATH=" + Exe);
             h.Run(() => Click("Host", "Navi Runner"),
-                  () => { id = Igo8.Id; Mouse(h.Plugin, Down, 10, 10); Mouse(h.Plugin, Move, 300, 200); Mouse(h.Plugin, Up, 300, 200); });
+                  () => { id = Igo8.Id; Mouse(h.Plugin, Down, 10, 10); Mouse(h.Plugin, Move, 300, 200); Mouse(h.Plugin, Up, 300, 200); },
+                  () => { Mouse(h.Plugin, Down, 300, 200); Mouse(h.Plugin, Move, 795, 470); Mouse(h.Plugin, Up, 795, 470); });
             Assert.DoesNotContain("FULLSCREENTOGGLE", h.Output);
-            Assert.Equal("290", h.Setting("_iGO8_BUTTON_X"));
-            Assert.Equal("190", h.Setting("_iGO8_BUTTON_Y"));
+            Assert.Equal("768", h.Setting("_iGO8_BUTTON_X"));
+            Assert.Equal("448", h.Setting("_iGO8_BUTTON_Y"));
             Assert.Equal("True", h.Setting("_iGO8_FULLSCREEN"));
             Assert.Throws<ArgumentException>(() => Process.GetProcessById(id));
         }

@@ -15,9 +15,10 @@ namespace NaviRunner.Tests
         [Fact]
         public void FirstStartWritesTheDefaultConfigAndAnOlderVersionIsWrittenAnew()
         {
-            h.Run();
-            Assert.Equal("3", h.Setting("CONFIG_VERSION"));
-            Assert.Equal("", h.Setting("_iGO8_EXE_PATH"));
+            string written = "";
+            h.Run(() => written = File.ReadAllText(h.ConfigPath));
+            Assert.Contains("<CONFIG_VERSION>3</CONFIG_VERSION>", written);
+            Assert.Contains("<_iGO8_EXE_PATH></_iGO8_EXE_PATH>", written);
 
             h.Configure("_iGO8_BUTTON_X=77");
             h.Run();

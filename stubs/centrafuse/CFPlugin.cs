@@ -63,7 +63,7 @@ namespace centrafuse.Plugins
     {
         public static string getText(string xpath)
         {
-            return new PluginReader("Languages/" + new PluginReader(CFTools.DataPath + "config.xml").readPluginField("/APPCONFIG/APPLANG") + ".xml").readPluginField(xpath);
+            return new PluginReader("Languages/" + CFPlugin.CF_getConfigSetting(CF_ConfigSettings.TempLanguage) + ".xml").readPluginField(xpath);
         }
     }
 
@@ -147,7 +147,7 @@ namespace centrafuse.Plugins
         public virtual string CF_pluginData(string command, string param) { return ""; }
 
         // The host's current skin and language, from its own settings.
-        public string CF_getConfigSetting(CF_ConfigSettings setting)
+        public static string CF_getConfigSetting(CF_ConfigSettings setting)
         {
             string value = new PluginReader(CFTools.DataPath + "config.xml").readPluginField(setting == CF_ConfigSettings.TempSkin ? "/APPCONFIG/SKIN" : "/APPCONFIG/APPLANG");
             return value != "" ? value : setting == CF_ConfigSettings.TempSkin ? "Aura" : "English";
