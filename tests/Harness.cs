@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
+using ThreadExceptionEventHandler = System.Threading.ThreadExceptionEventHandler;
 using System.Windows.Forms;
 using System.Xml;
 using centrafuse.Plugins;
@@ -14,6 +15,13 @@ using Xunit;
 
 namespace NaviRunner.Tests
 {
+    public abstract class HostTests : IDisposable
+    {
+        protected readonly Harness h = new Harness();
+
+        public void Dispose() { h.Dispose(); }
+    }
+
     // Starts the stand-in host with the plug-in on a data folder of the test's own, and drives it step by step from its message loop.
     public class Harness : IDisposable
     {
@@ -63,7 +71,9 @@ namespace NaviRunner.Tests
             doc.Save(path);
         }
 
-        // Runs the host until the steps are done, each a quarter second after the last, also inside modal dialogs; then closes it.
+        // Runs the host until the steps are done, each a quarter second after the last began, also inside modal dialogs;
+        // then closes it. A step that opens a dialog returns when it closes, so the next timer starts before a step runs
+        // and steps stay short: a wait is a run of empty steps.
         public void Run(params Action[] steps)
         {
             if (host == null || host.IsDisposed) host = new Host();
@@ -89,8 +99,15 @@ namespace NaviRunner.Tests
                 };
                 timer.Start();
             };
+            ThreadExceptionEventHandler unhandled = (sender, e) =>
+            {
+                error = error ?? ExceptionDispatchInfo.Capture(e.Exception);
+                Application.ExitThread();
+            };
+            Application.ThreadException += unhandled;
             next();
             Application.Run(host);
+            Application.ThreadException -= unhandled;
             if (error != null) error.Throw();
         }
 

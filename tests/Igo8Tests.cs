@@ -8,12 +8,8 @@ using static NaviRunner.Tests.Harness;
 namespace NaviRunner.Tests
 {
     // Issue 3: iGO8 inside the plug-in, driven from the host.
-    public class Igo8Tests : IDisposable
+    public class Igo8Tests : HostTests
     {
-        private readonly Harness h = new Harness();
-
-        public void Dispose() { h.Dispose(); }
-
         private Process Igo8 { get { return (Process)Field(h.Plugin, "igo8_proc"); } }
 
         private static int Icon(string name)
@@ -131,6 +127,8 @@ namespace NaviRunner.Tests
             h.Run(() => Click("Host", "Navi Runner"), () => Igo8.Kill(), () => Tap(h.Plugin, 400, 200),
                   () => Click("Host", "Navi Runner"), () => Tap(h.Plugin, 420, 220));
             Assert.Equal("GOTOPLUGINHOME\niGO8 down 210,110\niGO8 up 210,110\n", h.Output.Replace("\r", ""));
+
+            h.Run(() => Click("Host", "Navi Runner"), () => Igo8.Kill());
             Assert.DoesNotContain("igo8_close_all", h.Errors);
         }
 

@@ -6,12 +6,8 @@ using static NaviRunner.Tests.Harness;
 namespace NaviRunner.Tests
 {
     // Issue 2: the plug-in in the host, its settings and its log.
-    public class PluginTests : IDisposable
+    public class PluginTests : HostTests
     {
-        private readonly Harness h = new Harness();
-
-        public void Dispose() { h.Dispose(); }
-
         [Fact]
         public void FirstStartWritesTheDefaultConfigAndAnOlderVersionIsWrittenAnew()
         {
