@@ -12,9 +12,9 @@ namespace NaviRunner.Tests
     {
         private Process Igo8 { get { return (Process)Field(h.Plugin, "igo8_proc"); } }
 
-        private static int Icon(string name)
+        private static int ColourOf(string image)
         {
-            using (Bitmap icon = new Bitmap(Install + name)) return icon.GetPixel(0, 0).ToArgb();
+            using (Bitmap icon = new Bitmap(Install + image)) return icon.GetPixel(0, 0).ToArgb();
         }
 
         [Fact]
@@ -23,13 +23,13 @@ namespace NaviRunner.Tests
             int frame = 0, button = 0, background = 0;
             h.Configure("LOGEVENTS=True");
             h.Run(() => Click("Host", "Navi Runner"), () => background = Pixel(h.Plugin, 400, 300).ToArgb());
-            Assert.Equal(Icon("plugins/NaviRunner/Skins/Aura/HelloWorld_off.png"), background);
+            Assert.Equal(ColourOf("plugins/NaviRunner/Skins/Aura/HelloWorld_off.png"), background);
             Assert.Contains("iGO8 not started: no iGO8 exe path set", h.Log);
 
             h.Configure("_iGO8_EXE_PATH=" + Exe);
             h.Run(() => Click("Host", "Navi Runner"), () => { frame = Pixel(h.Plugin, 400, 300).ToArgb(); button = Pixel(h.Plugin, 10, 10).ToArgb(); });
             Assert.Equal(Color.DarkGreen.ToArgb(), frame);
-            Assert.Equal(Icon("plugins/NaviRunner/Skins/Aura/button_1_trs.png"), button);
+            Assert.Equal(ColourOf("plugins/NaviRunner/Skins/Aura/button_1_trs.png"), button);
         }
 
         [Fact]
@@ -61,8 +61,8 @@ namespace NaviRunner.Tests
                   () => { panel = Pixel(h.Plugin, 50, 97).ToArgb(); phone = Pixel(h.Plugin, 50, 140).ToArgb(); });
             Assert.Equal("FULLSCREENTOGGLE\nGOTOPLUGINHOME\nFULLSCREENTOGGLE\n", h.Output.Replace("\r", ""));
             Assert.Equal("False", h.Setting("_iGO8_FULLSCREEN"));
-            Assert.Equal(Icon("plugins/NaviRunner/Skins/Aura/l_panel.png"), panel);
-            Assert.Equal(Icon("Skins/Aura/icons/phone.png"), phone);
+            Assert.Equal(ColourOf("plugins/NaviRunner/Skins/Aura/l_panel.png"), panel);
+            Assert.Equal(ColourOf("Skins/Aura/icons/phone.png"), phone);
         }
 
         [Fact]
