@@ -50,10 +50,15 @@ namespace centrafuse.Plugins
             readConfig();
             for (int i = 0; i < 8; i++)
             {
-                Control b = Controls["BUTTON" + (i + 1)];
-                b.Text = ButtonText[i] + "\n" + ButtonValue[i];
-                b.Visible = ButtonHandler[i] != null;
+                showSetting(i).Visible = ButtonHandler[i] != null;
             }
+        }
+
+        private Control showSetting(int index)
+        {
+            Control b = Controls["BUTTON" + (index + 1)];
+            b.Text = ButtonText[index] + "\n" + ButtonValue[index];
+            return b;
         }
 
         private void page(int step)
@@ -73,7 +78,7 @@ namespace centrafuse.Plugins
                 ButtonValue[index] = value.ToString();
             }
             ButtonHandler[index](ref value);
-            Controls["BUTTON" + (index + 1)].Text = ButtonText[index] + "\n" + ButtonValue[index];
+            showSetting(index);
         }
     }
 }
