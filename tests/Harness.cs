@@ -60,7 +60,7 @@ namespace NaviRunner.Tests
         public void ConfigureFile(string path, params string[] settings)
         {
             XmlDocument doc = new XmlDocument();
-            if (path == ConfigPath && !File.Exists(path)) new Host().Dispose();
+            if (path == ConfigPath && !File.Exists(path)) Run();
             if (File.Exists(path)) doc.Load(path); else doc.AppendChild(doc.CreateElement("APPCONFIG"));
             foreach (string[] pair in settings.Select(s => s.Split('=')))
             {

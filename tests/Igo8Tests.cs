@@ -137,8 +137,11 @@ namespace NaviRunner.Tests
         {
             h.Configure("_iGO8_EXE_PATH=" + Exe, "_iGO8_EXE_ONSTATRTUP=True");
             bool running = false;
-            h.Run(() => running = !Igo8.HasExited);
+            int id = 0, frame = 0;
+            h.Run(() => { running = !Igo8.HasExited; id = Igo8.Id; }, () => Click("Host", "Navi Runner"),
+                  () => { frame = Pixel(h.host, 400, 300).ToArgb(); running &= Igo8.Id == id; });
             Assert.True(running);
+            Assert.Equal(Color.DarkGreen.ToArgb(), frame);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using Xunit;
 using static NaviRunner.Tests.Harness;
@@ -40,10 +41,12 @@ namespace NaviRunner.Tests
             Assert.Equal("Aura", h.Setting("SKIN"));
             Assert.Equal("English", h.Setting("APPLANG"));
 
-            h.Configure("SKIN=Gone", "APPLANG=Gone");
-            h.Run();
+            bool running = false;
+            h.Configure("SKIN=Gone", "APPLANG=Gone", "_iGO8_EXE_PATH=" + Exe);
+            h.Run(() => Click("Host", "Navi Runner"), () => running = !((Process)Field(h.Plugin, "igo8_proc")).HasExited);
             Assert.Equal("Onyx WS Night", h.Setting("SKIN"));
             Assert.Equal("English", h.Setting("APPLANG"));
+            Assert.True(running);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 // Stand-in for Centrafuse: the host program. It loads plugins/NaviRunner/NaviRunner.dll from its folder,
-// creates the plug-in, initialises it and shows it in its screen area; a bar below holds its buttons.
+// creates the plug-in, initialises it once its own window exists and shows it in its screen area; a bar below
+// holds its buttons.
 using System;
 using System.Drawing;
 using System.IO;
@@ -31,9 +32,12 @@ namespace centrafuse.Plugins
             plugin.MainForm = this;
             plugin.TopLevel = false;
             screen.Controls.Add(plugin);
-            plugin.CF_pluginInit();
-            button(plugin.CF_pluginDisplayName, 0, delegate { plugin.CF_pluginShow(); });
-            button("Settings", 1, delegate { plugin.CF_pluginShowSetup(); });
+            Load += delegate
+            {
+                plugin.CF_pluginInit();
+                button(plugin.CF_pluginDisplayName, 0, delegate { plugin.CF_pluginShow(); });
+                button("Settings", 1, delegate { plugin.CF_pluginShowSetup(); });
+            };
             FormClosed += delegate { plugin.CF_pluginClose(); };
         }
 
