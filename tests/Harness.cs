@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -44,6 +45,7 @@ namespace NaviRunner.Tests
         public string Errors { get { return Read(Data + "Centrafuse/error.log"); } }
         public string Output { get { lock (output) return output.ToString(); } }
         public CFPlugin Plugin { get { return host.plugin; } }
+        public Process Igo8 { get { return (Process)Field(Plugin, "igo8_proc"); } }
 
         public static string Read(string path) { return File.Exists(path) ? File.ReadAllText(path) : ""; }
 

@@ -10,8 +10,6 @@ namespace NaviRunner.Tests
     // Issue 3: iGO8 inside the plug-in, driven from the host.
     public class Igo8Tests : HostTests
     {
-        private Process Igo8 { get { return (Process)Field(h.Plugin, "igo8_proc"); } }
-
         private static int ColourOf(string image)
         {
             using (Bitmap icon = new Bitmap(Install + image)) return icon.GetPixel(0, 0).ToArgb();
@@ -42,7 +40,7 @@ namespace NaviRunner.Tests
             {
                 h.Configure("_iGO8_EXE_PATH=" + Exe, "LOGEVENTS=True");
                 h.ConfigureFile(h.Data + "Centrafuse/config.xml", "SKIN=Bare");
-                h.Run(() => Click("Host", "Navi Runner"), () => Assert.Null(Igo8));
+                h.Run(() => Click("Host", "Navi Runner"), () => Assert.Null(h.Igo8));
                 Assert.Contains("iGO8 not started: plug-in files missing", h.Log);
             }
             finally
@@ -71,7 +69,7 @@ namespace NaviRunner.Tests
             int id = 0;
             h.Configure("_iGO8_EXE_PATH=" + Exe);
             h.Run(() => Click("Host", "Navi Runner"),
-                  () => { id = Igo8.Id; Mouse(h.Plugin, Down, 10, 10); Mouse(h.Plugin, Move, 300, 200); Mouse(h.Plugin, Up, 300, 200); },
+                  () => { id = h.Igo8.Id; Mouse(h.Plugin, Down, 10, 10); Mouse(h.Plugin, Move, 300, 200); Mouse(h.Plugin, Up, 300, 200); },
                   () => { Mouse(h.Plugin, Down, 300, 200); Mouse(h.Plugin, Move, 795, 470); Mouse(h.Plugin, Up, 795, 470); });
             Assert.DoesNotContain("FULLSCREENTOGGLE", h.Output);
             Assert.Equal("768", h.Setting("_iGO8_BUTTON_X"));
@@ -124,11 +122,11 @@ namespace NaviRunner.Tests
         public void Igo8ExitingGoesHomeAndShowingAgainStartsItAgain()
         {
             h.Configure("_iGO8_EXE_PATH=" + Exe);
-            h.Run(() => Click("Host", "Navi Runner"), () => Igo8.Kill(), () => Tap(h.Plugin, 400, 200),
+            h.Run(() => Click("Host", "Navi Runner"), () => h.Igo8.Kill(), () => Tap(h.Plugin, 400, 200),
                   () => Click("Host", "Navi Runner"), () => Tap(h.Plugin, 420, 220));
             Assert.Equal("GOTOPLUGINHOME\niGO8 down 210,110\niGO8 up 210,110\n", h.Output.Replace("\r", ""));
 
-            h.Run(() => Click("Host", "Navi Runner"), () => Igo8.Kill());
+            h.Run(() => Click("Host", "Navi Runner"), () => h.Igo8.Kill());
             Assert.DoesNotContain("igo8_close_all", h.Errors);
         }
 
@@ -138,8 +136,8 @@ namespace NaviRunner.Tests
             h.Configure("_iGO8_EXE_PATH=" + Exe, "_iGO8_EXE_ONSTATRTUP=True");
             bool running = false;
             int id = 0, frame = 0;
-            h.Run(() => { running = !Igo8.HasExited; id = Igo8.Id; }, () => Click("Host", "Navi Runner"),
-                  () => { frame = Pixel(h.host, 400, 300).ToArgb(); running &= Igo8.Id == id; });
+            h.Run(() => { running = !h.Igo8.HasExited; id = h.Igo8.Id; }, () => Click("Host", "Navi Runner"),
+                  () => { frame = Pixel(h.host, 400, 300).ToArgb(); running &= h.Igo8.Id == id; });
             Assert.True(running);
             Assert.Equal(Color.DarkGreen.ToArgb(), frame);
         }

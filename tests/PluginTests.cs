@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using Xunit;
 using static NaviRunner.Tests.Harness;
@@ -43,7 +42,7 @@ namespace NaviRunner.Tests
 
             bool running = false;
             h.Configure("SKIN=Gone", "APPLANG=Gone", "_iGO8_EXE_PATH=" + Exe);
-            h.Run(() => Click("Host", "Navi Runner"), () => running = !((Process)Field(h.Plugin, "igo8_proc")).HasExited);
+            h.Run(() => Click("Host", "Navi Runner"), () => running = !h.Igo8.HasExited);
             Assert.Equal("Onyx WS Night", h.Setting("SKIN"));
             Assert.Equal("English", h.Setting("APPLANG"));
             Assert.True(running);
