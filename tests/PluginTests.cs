@@ -69,6 +69,8 @@ namespace NaviRunner.Tests
             h.Run(() => Click("Host", "Settings"),
                   () => Click("Setup", "BUTTON1"),
                   () => { Find("Input", "TEXT").Text = Exe; Click("Input", "OK"); },
+                  () => Click("Setup", "BUTTON1"),
+                  () => { Find("Input", "TEXT").Text = "typo"; Click("Input", "CANCEL"); },
                   () => { Click("Setup", "BUTTON5"); Click("Setup", "BUTTON6"); Click("Setup", "BUTTON7"); Click("Setup", "BUTTON8"); },
                   () => Click("Setup", "FORWARD"),
                   () => Click("Setup", "BUTTON1"),

@@ -622,10 +622,11 @@ namespace HelloWorld
                 string dummyValue;
 
                 //open the Input dialog box
-                CF_systemDisplayDialog(CF_Dialogs.Input, pluginLang.readPluginField(LanguageSection + "_iGO8_EXE"), this.ButtonValue[((int)value)], null, out myvalue, out dummyValue, out dummyTag);
-
-                configxml.SelectSingleNode(ConfigSection + "_iGO8_EXE_PATH").InnerText = HttpUtility.HtmlEncode(myvalue);
-                this.ButtonValue[((int)value)] = myvalue;
+                if (CF_systemDisplayDialog(CF_Dialogs.Input, pluginLang.readPluginField(LanguageSection + "_iGO8_EXE"), this.ButtonValue[((int)value)], null, out myvalue, out dummyValue, out dummyTag) == DialogResult.OK)
+                {
+                    configxml.SelectSingleNode(ConfigSection + "_iGO8_EXE_PATH").InnerText = HttpUtility.HtmlEncode(myvalue);
+                    this.ButtonValue[((int)value)] = myvalue;
+                }
             }
             catch (Exception section1_CFSetup_edit_ex)
             {

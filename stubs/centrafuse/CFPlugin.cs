@@ -112,7 +112,7 @@ namespace centrafuse.Plugins
                 dlg.AcceptButton = ok;
                 dlg.CancelButton = cancel;
                 DialogResult result = dlg.ShowDialog(MainForm);
-                text = result == DialogResult.OK ? box.Text : value;
+                text = box.Text;
                 tag = null;
                 return result;
             }
