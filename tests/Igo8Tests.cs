@@ -24,6 +24,9 @@ namespace NaviRunner.Tests
             Assert.Equal(ColourOf("plugins/NaviRunner/Skins/Aura/HelloWorld_off.png"), background);
             Assert.Contains("iGO8 not started: no iGO8 exe path set", h.Log);
 
+            h.Configure("_iGO8_EXE_PATH=" + Exe + ".gone");
+            h.Run(() => Click("Host", "Navi Runner"));
+
             h.Configure("_iGO8_EXE_PATH=" + Exe);
             h.Run(() => Click("Host", "Navi Runner"), () => { frame = Pixel(h.Plugin, 400, 300).ToArgb(); button = Pixel(h.Plugin, 10, 10).ToArgb(); });
             Assert.Equal(Color.DarkGreen.ToArgb(), frame);

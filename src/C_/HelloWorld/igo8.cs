@@ -49,12 +49,13 @@ namespace HelloWorld
                     return;
                 }
 
-                igo8_proc = new Process();
-                igo8_proc.StartInfo.FileName = igo8_exe_path;
-                igo8_proc.StartInfo.UseShellExecute = false;
-                igo8_proc.EnableRaisingEvents = true;
-                igo8_proc.Exited += new EventHandler(igo8_exited);
-                igo8_proc.Start();
+                Process proc = new Process();
+                proc.StartInfo.FileName = igo8_exe_path;
+                proc.StartInfo.UseShellExecute = false;
+                proc.EnableRaisingEvents = true;
+                proc.Exited += new EventHandler(igo8_exited);
+                proc.Start();
+                igo8_proc = proc;
 
                 Module1.install_hooks(this.Handle, mouse_hooc_delegate, igo8_sound_delegate);
                 Module1.get_igo8_size(out igo8_dx, out igo8_dy);
