@@ -94,6 +94,10 @@ namespace NaviRunner.Tests
             foreach (string name in new[] { "LOGEVENTS", "_iGO8_EXE_ONSTATRTUP", "_iGO8_WND_BTN_SHOW" }) Assert.Equal("True", h.Setting(name));
             Assert.Equal("14 2 0", h.Setting("_iGO8_LP_BTN1") + " " + h.Setting("_iGO8_LP_BTN2") + " " + h.Setting("_iGO8_RP_BTN1"));
             Assert.Contains("Loaded settings", h.Log);
+
+            h.Configure("_iGO8_EXE_PATH=O&#39;Brien");
+            h.Run(() => Click("Host", "Settings"), () => Click("Setup", "BUTTON1"), () => Click("Input", "OK"), () => Click("Setup", "OK"), () => Click("Confirm", "OK"));
+            Assert.Equal("O&#39;Brien", h.Setting("_iGO8_EXE_PATH"));
         }
 
         [Fact]

@@ -162,7 +162,7 @@ namespace HelloWorld
                         {
                             this.ButtonHandler[bRef] = new CFSetup.SettingsClickHandler(Set_iGO8_exe_path);
                             this.ButtonText[bRef] = pluginLang.readPluginField(LanguageSection + "_iGO8_EXE");
-                            this.ButtonValue[bRef] = configxml.SelectSingleNode(ConfigSection + "_iGO8_EXE_PATH").InnerText;
+                            this.ButtonValue[bRef] = readConfigValue(ConfigSection + "_iGO8_EXE_PATH");
                             bRef = bRef + 1;
 
                             this.ButtonHandler[bRef] = null;
@@ -205,7 +205,7 @@ namespace HelloWorld
                         {
                             this.ButtonHandler[bRef] = new CFSetup.SettingsClickHandler(Set_iGO8_exe_path);
                             this.ButtonText[bRef] = pluginLang.readPluginField(LanguageSection + "_iGO8_EXE");
-                            this.ButtonValue[bRef] = configxml.SelectSingleNode(ConfigSection + "_iGO8_EXE_PATH").InnerText;
+                            this.ButtonValue[bRef] = readConfigValue(ConfigSection + "_iGO8_EXE_PATH");
                             bRef = bRef + 1;
 
                             this.ButtonHandler[bRef] = null;

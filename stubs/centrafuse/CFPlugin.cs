@@ -2,6 +2,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Web;
 using System.Windows.Forms;
 using System.Xml;
 using Microsoft.Win32;
@@ -35,7 +36,7 @@ namespace centrafuse.Plugins
         public string readPluginField(string xpath)
         {
             XmlNode node = doc.DocumentElement == null ? null : doc.SelectSingleNode(xpath);
-            return node == null ? "" : node.InnerText;
+            return node == null ? "" : HttpUtility.HtmlDecode(node.InnerText);
         }
 
         public double skinWidthRatio { get { return screen.Width / double.Parse(readPluginField("/SKIN/APPCONFIG/WIDTH")); } }
