@@ -46,7 +46,7 @@ namespace HelloWorld
             Exception ex = null;
             try
             {
-                VisibleChanged += new EventHandler(favorites_VisibleChanged);
+                VisibleChanged += new EventHandler(ListDlg_VisibleChanged);
                 CF_loadConfig(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"/Centrafuse/plugins/" + PluginName + @"/config.xml");
                 currentSkin = pluginConfig.readPluginField("/APPCONFIG/SKIN");
                 if (!Directory.Exists("plugins/" + PluginName + "/Skins/" + currentSkin)) currentSkin = "Aura";
@@ -236,7 +236,7 @@ namespace HelloWorld
             updateListCount();
         }
 
-        private void favorites_VisibleChanged(object sender, EventArgs e)
+        private void ListDlg_VisibleChanged(object sender, EventArgs e)
         {
             if (Visible)
             {

@@ -25,7 +25,7 @@ namespace HelloWorld
         public static string LogFilePath;
 
         public delegate int my_delegate(int p0, int p1, int p2);
-        public static my_delegate mouse_hooc_delegate;
+        public static my_delegate mouse_hook_delegate;
 
         public delegate void my_delegate_thread();
         public static my_delegate_thread igo8_thread_delegate;
@@ -129,7 +129,7 @@ namespace HelloWorld
                 igo8_prepare_bb_fl = false;
 
                 igo8_thread_delegate = new my_delegate_thread(igo8_thread);
-                mouse_hooc_delegate = new my_delegate(igo8_mouse_handler);
+                mouse_hook_delegate = new my_delegate(igo8_mouse_handler);
                 igo8_sound_delegate = new my_delegate_sound(igo8_sound_handler);
 
                 igo8_start_fl = false;
@@ -218,10 +218,10 @@ namespace HelloWorld
 			else if (!System.IO.Directory.Exists(PluginPathSkins + pluginConfig.readPluginField("/APPCONFIG/SKIN")))
             {
                 //Skin name is invalid. Restore settings to default of "Onyx WS Night"
-                deslangxml = new XmlDocument();
-                deslangxml.Load(config);
-                deslangxml.SelectSingleNode("/APPCONFIG/SKIN").InnerText = HttpUtility.HtmlEncode("Onyx WS Night");
-                deslangxml.Save(config);
+                desconfigxml = new XmlDocument();
+                desconfigxml.Load(config);
+                desconfigxml.SelectSingleNode("/APPCONFIG/SKIN").InnerText = HttpUtility.HtmlEncode("Onyx WS Night");
+                desconfigxml.Save(config);
 
                 CF_loadConfig(config);
             }
@@ -328,7 +328,7 @@ namespace HelloWorld
             else
             {
                 igo8_bp_show = true;
-                igo8_togle_fullscreen(true);
+                igo8_toggle_fullscreen(true);
             }
 
             if (!igo8_start_fl)
@@ -543,7 +543,7 @@ namespace HelloWorld
                                         CF_systemCommand(centrafuse.Plugins.CF_Actions.FULLSCREENTOGGLE);
                                         if (dt_time.TotalMilliseconds > c_igo8_presstime)
                                         {
-                                            igo8_togle_fullscreen(false);
+                                            igo8_toggle_fullscreen(false);
                                         }
                                         else
                                         {
@@ -552,7 +552,7 @@ namespace HelloWorld
                                     }
                                     else
                                     {
-                                        igo8_togle_fullscreen(true);
+                                        igo8_toggle_fullscreen(true);
                                     }
 
                                     ret_val = 0;
@@ -704,23 +704,18 @@ namespace HelloWorld
 
         private void ScalePlugin()
         {
-            string[] path;
             int x;
             int y;
-            int w;
-            int h;
-            int wb;
+            int i;
+            int btn_x;
+            int btn_y;
+            int var_idx;
             XmlDocument configxml = null;
-            int it;
-            string tmp_xpath;
-            string btn_xpath_1;
-            string btn_xpath_2;
+            int btn_no;
+            string lp_xpath;
+            string rp_xpath;
 
-            tmp_xpath = null;
-            btn_xpath_2 = null;
-            btn_xpath_1 = null;
             string configPath = null;
-            Exception ex = default(Exception);
 
             WriteLog("ScalePlugin");
             try
@@ -803,26 +798,26 @@ namespace HelloWorld
 
                 if (igo8_fullscreen)
                 {
-                    it = igo8_button_x;
+                    x = igo8_button_x;
                     y = igo8_button_y;
                 }
                 else
                 {
-                    it = igo8_button_wnd_x;
+                    x = igo8_button_wnd_x;
                     y = igo8_button_wnd_y;
                 }
 
-                if (it + igo8_button_dx / 2 > igo8_app_rect.right)
+                if (x + igo8_button_dx / 2 > igo8_app_rect.right)
                 {
-                    it = igo8_app_rect.right - igo8_button_dx / 2;
+                    x = igo8_app_rect.right - igo8_button_dx / 2;
                 }
                 if (y + igo8_button_dy / 2 > igo8_app_rect.bottom)
                 {
                     y = igo8_app_rect.bottom - igo8_button_dy / 2;
                 }
-                if ((it + igo8_button_dx / 2 < igo8_app_rect.left))
+                if ((x + igo8_button_dx / 2 < igo8_app_rect.left))
                 {
-                    it = igo8_app_rect.left - igo8_button_dx / 2;
+                    x = igo8_app_rect.left - igo8_button_dx / 2;
                 }
                 if ((y + igo8_button_dy / 2 < igo8_app_rect.top))
                 {
@@ -831,74 +826,57 @@ namespace HelloWorld
 
                 if (igo8_fullscreen)
                 {
-                    igo8_button_x = it;
+                    igo8_button_x = x;
                     igo8_button_y = y;
                 }
                 else
                 {
-                    igo8_button_wnd_x = it;
+                    igo8_button_wnd_x = x;
                     igo8_button_wnd_y = y;
                 }
 
-                string tmp_path;
-                tmp_path = "";
+                string btn_xpath;
                 if (igo8_bp_show)
                 {
-                    tmp_xpath = "LB_";
-                    btn_xpath_2 = "RB_";
+                    lp_xpath = "LB_";
+                    rp_xpath = "RB_";
                 }
                 else
                 {
-                    tmp_xpath = "LB_WBP_";
-                    btn_xpath_2 = "RB_WBP_";
+                    lp_xpath = "LB_WBP_";
+                    rp_xpath = "RB_WBP_";
                 }
 
-                it = 1;
-                tmp_path = tmp_xpath;
+                btn_no = 1;
+                btn_xpath = lp_xpath;
                 bool called = true;
 
-                for (x = 0; x < 8; x++)
+                for (i = 0; i < 8; i++)
                 {
-                    if ((x >= 4) && (called))
+                    if ((i >= 4) && (called))
                     {
-                        tmp_path = btn_xpath_2;
-                        it = 1;
+                        btn_xpath = rp_xpath;
+                        btn_no = 1;
                         called = false;
                     }
 
-                    path = new string[6];
-                    path[0] = "/SKIN/";
-                    path[1] = PluginName;
-                    path[2] = "/BUTTONS/";
-                    path[3] = tmp_path;
-                    path[4] = it.ToString();
-                    path[5] = "/X";
-                    w = int.Parse(pluginSkinReader.readPluginField(string.Concat(path)));
+                    btn_x = int.Parse(pluginSkinReader.readPluginField("/SKIN/" + PluginName + "/BUTTONS/" + btn_xpath + btn_no + "/X"));
+                    btn_y = int.Parse(pluginSkinReader.readPluginField("/SKIN/" + PluginName + "/BUTTONS/" + btn_xpath + btn_no + "/Y"));
 
-                    // Height
-                    path = new string[6];
-                    path[0] = "/SKIN/";
-                    path[1] = PluginName;
-                    path[2] = "/BUTTONS/";
-                    path[3] = tmp_path;
-                    path[4] = it.ToString();
-                    path[5] = "/Y";
-                    h = int.Parse(pluginSkinReader.readPluginField(string.Concat(path)));
-
-                    wb = igo8_buttons[x].index;
-                    if ((null != igo8_buttons_var[wb].bitmap) && (centrafuse.Plugins.CF_Actions.SYSTEMEMPTY != igo8_buttons_var[wb].action))
+                    var_idx = igo8_buttons[i].index;
+                    if ((null != igo8_buttons_var[var_idx].bitmap) && (centrafuse.Plugins.CF_Actions.SYSTEMEMPTY != igo8_buttons_var[var_idx].action))
                     {
-                        igo8_buttons[x].pos = new RECT((int)((float)w * igo8_skin_sf_x), (int)((float)h * igo8_skin_sf_y), (int)((float)(w + igo8_buttons_var[wb].bitmap.Width) * igo8_skin_sf_x), (int)((float)(h + igo8_buttons_var[wb].bitmap.Height) * igo8_skin_sf_y));
+                        igo8_buttons[i].pos = new RECT((int)(btn_x * igo8_skin_sf_x), (int)(btn_y * igo8_skin_sf_y), (int)((btn_x + igo8_buttons_var[var_idx].bitmap.Width) * igo8_skin_sf_x), (int)((btn_y + igo8_buttons_var[var_idx].bitmap.Height) * igo8_skin_sf_y));
                     }
                     else
                     {
-                        igo8_buttons[x].pos = new RECT(0, 0, 0, 0);
+                        igo8_buttons[i].pos = new RECT(0, 0, 0, 0);
                     }
-                    it++;
+                    btn_no++;
                 }
 
             }
-            catch (Exception ex2) { ex = ex2; CFTools.writeError(ex.ToString()); }
+            catch (Exception ex) { CFTools.writeError(ex.ToString()); }
         }
 
 		
@@ -980,7 +958,7 @@ namespace HelloWorld
 
             string tmp_path;
             string curent_skin_path;
-            string dlgGetStr = null;
+            string skin_dir = null;
             int i;
             int j;
             string tmp_str;
@@ -1055,18 +1033,18 @@ namespace HelloWorld
                 igo8_plugin_files_ok = false;
             }
 
-            dlgGetStr = PluginPathSkins + currentSkin;
-            if (System.IO.File.Exists(dlgGetStr + "/l_panel.png"))
+            skin_dir = PluginPathSkins + currentSkin;
+            if (System.IO.File.Exists(skin_dir + "/l_panel.png"))
             {
-                igo8_lp_bitmap = new Bitmap(dlgGetStr + "/l_panel.png");
+                igo8_lp_bitmap = new Bitmap(skin_dir + "/l_panel.png");
             }
             else
             {
                 igo8_plugin_files_ok = false;
             }
-            if (System.IO.File.Exists(dlgGetStr + "/r_panel.png"))
+            if (System.IO.File.Exists(skin_dir + "/r_panel.png"))
             {
-                igo8_rp_bitmap = new Bitmap(dlgGetStr + "/r_panel.png");
+                igo8_rp_bitmap = new Bitmap(skin_dir + "/r_panel.png");
             }
             else
             {
@@ -1192,7 +1170,7 @@ namespace HelloWorld
             Module1.set_mouse_rect(igo8_app_rect.left, igo8_app_rect.top, igo8_app_rect.right - igo8_app_rect.left, igo8_app_rect.bottom - igo8_app_rect.top);
         }
 
-        private void igo8_togle_fullscreen([MarshalAs(UnmanagedType.U1)] bool fs)
+        private void igo8_toggle_fullscreen([MarshalAs(UnmanagedType.U1)] bool fs)
         {
             igo8_fullscreen = fs;
             igo8_save_settings();

@@ -57,7 +57,7 @@ namespace HelloWorld
                 proc.Start();
                 igo8_proc = proc;
 
-                Module1.install_hooks(this.Handle, mouse_hooc_delegate, igo8_sound_delegate);
+                Module1.install_hooks(this.Handle, mouse_hook_delegate, igo8_sound_delegate);
                 Module1.get_igo8_size(out igo8_dx, out igo8_dy);
                 calc_scale_factor();
 
