@@ -43,7 +43,6 @@ namespace HelloWorld
 
         public override void CF_pluginInit()
         {
-            Exception ex = null;
             try
             {
                 VisibleChanged += new EventHandler(ListDlg_VisibleChanged);
@@ -61,17 +60,14 @@ namespace HelloWorld
                 list.SelectedIndex = 0;
                 updateListCount();
             }
-            catch (Exception exc)
+            catch (Exception ex)
             {
-                ex = exc;
                 CFTools.writeError(ex.Message, ex.StackTrace);
             }
         }
 
         public override void CF_localskinsetup()
         {
-            Exception ex = null;
-
             try
             {
                 CF_clearControls();
@@ -107,9 +103,8 @@ namespace HelloWorld
                 CF_updateText("LBLTITLE", pluginLang.readPluginField("/APPLANG/LISTDLG/LBLTITLE"));
                 CF_updateText("LBLHEADER", pluginLang.readPluginField("/APPLANG/LISTDLG/LBLHEADER"));
             }
-            catch (Exception exc)
+            catch (Exception ex)
             {
-                ex = exc;
                 CFTools.writeError(ex.Message, ex.StackTrace);
             }
         }
@@ -135,7 +130,6 @@ namespace HelloWorld
         private void loadValues()
         {
             int i;
-            Exception ex = null;
             try
             {
                 list.ClearList();
@@ -145,9 +139,8 @@ namespace HelloWorld
                 }
 
             }
-            catch (Exception exc)
+            catch (Exception ex)
             {
-                ex = exc;
                 CFTools.writeError(ex.Message, ex.StackTrace);
             }
         }
@@ -155,12 +148,10 @@ namespace HelloWorld
         private void ShowOSK(string strval)
         {
             int i, ArrSize;
-            Exception ex;
             string strReturn = null;
             string strCaption = null;
             string [] temparry;
             temparry = null;
-            ex = null;
 
             try{
 
@@ -168,7 +159,7 @@ namespace HelloWorld
 
             strCaption = "";
 
-            if (CF_systemDisplayDialog(CF_Dialogs.OSK, (string)pluginLang.readPluginField("/APPLANG/ListDlg/SAVE"), strval, out strReturn, out strCaption) == DialogResult.OK)
+            if (CF_systemDisplayDialog(CF_Dialogs.OSK, pluginLang.readPluginField("/APPLANG/ListDlg/SAVE"), strval, out strReturn, out strCaption) == DialogResult.OK)
             {
                 if (strval == "") {
                     ArrSize = arrValues.Length;
@@ -197,9 +188,8 @@ namespace HelloWorld
                 updateListCount();
             }
         }
-        catch (Exception exc)
+        catch (Exception ex)
         {
-            ex = exc;
             CFTools.writeError(ex.Message, ex.StackTrace);
         }
     }
@@ -211,8 +201,6 @@ namespace HelloWorld
 
         private void updateListCount()
         {
-            Exception ex = null;
-
             try
             {
                 if (list.Items.Count > 0)
@@ -224,9 +212,8 @@ namespace HelloWorld
                     CF_updateText("LBLLISTCOUNT", "0/0");
                 }
             }
-            catch (Exception exc)
+            catch (Exception ex)
             {
-                ex = exc;
                 CFTools.writeError(ex.Message, ex.StackTrace);
             }
         }
@@ -302,15 +289,12 @@ namespace HelloWorld
 
         private string GetResultData()
         {
-            Exception ex = null;
-
             try
             {
                 return arrValues[list.SelectedIndex];
             }
-            catch (Exception exc)
+            catch (Exception ex)
             {
-                ex = exc;
                 CFTools.writeError(ex.Message, ex.StackTrace);
                 return "";
             }

@@ -270,8 +270,6 @@ namespace HelloWorld
 
         public override void CF_pluginInit()
         {
-            Exception ex = null;
-
             try
             {
                 LoadSettings();
@@ -279,7 +277,7 @@ namespace HelloWorld
                 WriteLog("CF_pluginInit");
 				
             }
-            catch (Exception ex2) { ex = ex2; CFTools.writeError(ex.ToString()); }
+            catch (Exception ex) { CFTools.writeError(ex.ToString()); }
         }
 
         public override void CF_localskinsetup()
@@ -287,7 +285,6 @@ namespace HelloWorld
             //**all references to CF_getImageThemePath(currentSkin, PluginPath) become
             //**PluginPathSkin + currentSkin
             string skinpath = null;
-            Exception ex = null;
 
             WriteLog("CF_localskinsetup");
             try
@@ -304,7 +301,7 @@ namespace HelloWorld
 
                 ScalePlugin();
             }
-            catch (Exception ex2) { ex = ex2; CFTools.writeError(ex.ToString()); }
+            catch (Exception ex) { CFTools.writeError(ex.ToString()); }
         }
 
         public override void CF_pluginClose()
@@ -372,7 +369,6 @@ namespace HelloWorld
         {
             Setup setupMenu = null;
             DialogResult result;
-            Exception ex = null;
 
             WriteLog("CF_pluginShowSetup");
 
@@ -395,7 +391,7 @@ namespace HelloWorld
                 setupMenu.Close();
                 setupMenu = null;
             }
-            catch (Exception ex2) { ex = ex2; CFTools.writeError(ex.ToString()); }
+            catch (Exception ex) { CFTools.writeError(ex.ToString()); }
 
             return result;
         }
@@ -420,16 +416,9 @@ namespace HelloWorld
 
         public override string CF_pluginData(string command, string param)
         {
-            string val;
-            string ret = null;
-
             WriteLog("NaviRunner: CF_pluginData: " + command + " " + param);
 
-            val = "";
-
-            ret = val;
-
-            return ret;
+            return "";
         }
 
 		
@@ -441,7 +430,6 @@ namespace HelloWorld
             const int WM_LBUTTONUP = 0x0202;
             int bt_px;
             int bt_py;
-            int ret_val;
 
             if ((igo8_fullscreen) || (igo8_wnd_show_button))
             {
@@ -456,7 +444,7 @@ namespace HelloWorld
                     bt_py = igo8_button_wnd_y;
                 }
 
-                if ((igo8_button_pressed) || ((x >= bt_px) && (y >= bt_py) && (x <= (bt_px + (int)((float)igo8_button_dx * igo8_skin_sf_x))) && (y <= bt_py + (int)((float)igo8_button_dy * igo8_skin_sf_y))))
+                if ((igo8_button_pressed) || ((x >= bt_px) && (y >= bt_py) && (x <= (bt_px + (int)(igo8_button_dx * igo8_skin_sf_x))) && (y <= bt_py + (int)(igo8_button_dy * igo8_skin_sf_y))))
                 {
                     switch (msg)
                     {
@@ -502,36 +490,24 @@ namespace HelloWorld
                                         igo8_button_wnd_y = new_y;
                                     }
                                 }
-
-                                ret_val = 0;
                             }
-                            else
-                            {
-                                ret_val = 0;
-                            }
-                            return ret_val;
+                            return 0;
                         case WM_LBUTTONDOWN:
                             {
-                                DateTime tmp = default(DateTime);
-                                tmp = DateTime.Now;
-                                igo8_btn_down_time = tmp;
+                                igo8_btn_down_time = DateTime.Now;
 
                                 igo8_button_pressed = true;
                                 igo8_button_ignore = false;
 
                                 igo8_button_drag_x = x - bt_px;
                                 igo8_button_drag_y = y - bt_py;
-
-                                ret_val = 0;
                             }
-                            return ret_val;
+                            return 0;
                         case WM_LBUTTONUP:
                             {
-                                TimeSpan dt_time = default(TimeSpan);
-                                DateTime tmp = default(DateTime);
+                                TimeSpan dt_time;
 
-                                tmp = DateTime.Now;
-                                igo8_btn_up_time = tmp;
+                                igo8_btn_up_time = DateTime.Now;
                                 if ((igo8_button_pressed) && (!igo8_button_ignore))
                                 {
 
@@ -555,23 +531,20 @@ namespace HelloWorld
                                         igo8_toggle_fullscreen(true);
                                     }
 
-                                    ret_val = 0;
-                                    return ret_val;
+                                    return 0;
 
                                 }
                                 else
                                 {
                                     igo8_button_pressed = false;
-                                    ret_val = 1;
                                 }
                             }
-                            return ret_val;
+                            return 1;
                     }
                 }
             }
 
-            ret_val = 1;
-            return ret_val;
+            return 1;
         }
 
         private void WriteLog(string msg)
@@ -594,7 +567,6 @@ namespace HelloWorld
             bool needToAdd;
             string configver;
             XmlDocument xmlDoc = null;
-            Exception ex = default(Exception);
             StreamWriter oWrite = null;
             FileStream generalFile = null;
 
@@ -649,7 +621,7 @@ namespace HelloWorld
 
                     oWrite = new StreamWriter(fullPath, false, System.Text.Encoding.ASCII);
                     oWrite.Write("<APPCONFIG>\r\n" +
-                                 "    <CONFIG_VERSION>3</CONFIG_VERSION>\r\n" +
+                                 "    <CONFIG_VERSION>" + c_igo8_config_version + "</CONFIG_VERSION>\r\n" +
                                  "    <SKIN>" + "Aura" + "</SKIN>\r\n" +
                                  "    <APPLANG>" + "English" + "</APPLANG>\r\n" +
                                  "    <LOGEVENTS>" + "False" + "</LOGEVENTS>\r\n" +
@@ -679,27 +651,18 @@ namespace HelloWorld
 
                 }
             }
-#pragma warning disable 0168
-            catch (Exception ex3) { ex = ex3; CFTools.writeError(ex.Message, ex.StackTrace); }
-#pragma warning restore 0168
+            catch (Exception ex) { CFTools.writeError(ex.Message, ex.StackTrace); }
         }
 
         private string TranslateText(string text)
         {
-            string translation = null;
-            translation = pluginLang.readPluginField(LanguageSection + text);
-            string ret = null;
+            string translation = pluginLang.readPluginField(LanguageSection + text);
 
             if (translation == "")
             {
-                ret = text;
-
-                return ret;
+                return text;
             }
-            translation = translation.Replace(@"\n", "\n");
-            ret = translation;
-
-            return ret;
+            return translation.Replace(@"\n", "\n");
         }
 
         private void ScalePlugin()
@@ -756,8 +719,8 @@ namespace HelloWorld
 
                 igo8_skin_rect.left = 0;
                 igo8_skin_rect.top = 0;
-                igo8_skin_rect.right = (int)((float)skin_xml_w * igo8_skin_sf_x);
-                igo8_skin_rect.bottom = (int)((float)skin_xml_h * igo8_skin_sf_y);
+                igo8_skin_rect.right = (int)(skin_xml_w * igo8_skin_sf_x);
+                igo8_skin_rect.bottom = (int)(skin_xml_h * igo8_skin_sf_y);
                 igo8_app_rect = igo8_skin_rect;
 
                 if (igo8_fullscreen)
@@ -768,16 +731,16 @@ namespace HelloWorld
                 {
                     if (igo8_lp_show)
                     {
-                        igo8_app_rect.left += (int)((float)igo8_lp_bitmap.Width * igo8_skin_sf_x);
+                        igo8_app_rect.left += (int)(igo8_lp_bitmap.Width * igo8_skin_sf_x);
                     }
                     if (igo8_rp_show)
                     {
-                        igo8_app_rect.right -= (int)((float)igo8_rp_bitmap.Width * igo8_skin_sf_x);
+                        igo8_app_rect.right -= (int)(igo8_rp_bitmap.Width * igo8_skin_sf_x);
                     }
                     if (igo8_bp_show)
                     {
-                        igo8_app_rect.bottom -= (int)((float)c_igo8_bp_height * igo8_skin_sf_y);
-                        igo8_skin_rect.bottom -= (int)((float)c_igo8_bp_height * igo8_skin_sf_y);
+                        igo8_app_rect.bottom -= (int)(c_igo8_bp_height * igo8_skin_sf_y);
+                        igo8_skin_rect.bottom -= (int)(c_igo8_bp_height * igo8_skin_sf_y);
                     }
 
                     this.SetBounds(0, 0, igo8_skin_rect.right, igo8_skin_rect.bottom, BoundsSpecified.All);
@@ -882,8 +845,6 @@ namespace HelloWorld
 		
         private void BTN1_Click(object sender, MouseEventArgs e)
         {
-            Exception ex = null;
-
             WriteLog("BTN1 clicked.");
 
             try
@@ -891,7 +852,7 @@ namespace HelloWorld
                 CF_systemCommand(centrafuse.Plugins.CF_Actions.LAUNCH_MAIN);
             }
 
-			catch (Exception ex2) { ex = ex2; CFTools.writeError(ex.ToString()); }
+			catch (Exception ex) { CFTools.writeError(ex.ToString()); }
         }
 
 		private void HelloWorld_CF_Event_powerModeChanged(object sender, PowerModeChangedEventArgs e)
@@ -941,7 +902,7 @@ namespace HelloWorld
             }
         }
 
-        private void igo8_sound_handler([MarshalAs(UnmanagedType.U1)] bool state)
+        private void igo8_sound_handler(bool state)
         {
             if (state)
             {
@@ -961,9 +922,7 @@ namespace HelloWorld
             string skin_dir = null;
             int i;
             int j;
-            string tmp_str;
 
-            tmp_str = null;
             tmp_path = "Skins/" + currentSkin + "/icons/";
             curent_skin_path = PluginPathSkins + currentSkin + "/";
 
@@ -1001,9 +960,7 @@ namespace HelloWorld
             
             for (j = 1; j <= iGO8_PANEL_VARIANT_N; j++)
             {
-                int var_idx = j;
-                tmp_str = "/APPLANG/PANNEL_BUTONS/VAR" + (var_idx).ToString();
-                igo8_buttons_var[j - 1].name = pluginLang.readPluginField(tmp_str);
+                igo8_buttons_var[j - 1].name = pluginLang.readPluginField("/APPLANG/PANNEL_BUTONS/VAR" + j);
             }
 
             igo8_exe_path = pluginConfig.readPluginField("/APPCONFIG/_iGO8_EXE_PATH");
@@ -1089,8 +1046,6 @@ namespace HelloWorld
 
         private void igo8_prepare_bb()
         {
-            IntPtr hWnd_local;
-
             if (null != igo8_bb_bitmap)
             {
                 igo8_bb_bitmap.Dispose();
@@ -1113,8 +1068,7 @@ namespace HelloWorld
             g = null;
             im = null;
 
-            hWnd_local = this.Handle;
-            g = Graphics.FromHwnd(hWnd_local);
+            g = Graphics.FromHwnd(this.Handle);
             g.SmoothingMode = SmoothingMode.HighQuality;
             igo8_bb_bitmap = new Bitmap(igo8_skin_rect.right, igo8_skin_rect.bottom, PixelFormat.Format32bppArgb);
             bb = Graphics.FromImage(igo8_bb_bitmap);
@@ -1125,8 +1079,7 @@ namespace HelloWorld
 
         private void igo8_save_settings()
         {
-            XmlDocument doc = null;
-            doc = new XmlDocument();
+            XmlDocument doc = new XmlDocument();
             doc.Load(System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/Centrafuse/" + PluginPath + ConfigurationFile);
 
             doc.SelectSingleNode("APPCONFIG/_iGO8_BUTTON_X").InnerText = HttpUtility.HtmlEncode(igo8_button_x.ToString());
@@ -1158,8 +1111,8 @@ namespace HelloWorld
         {
             if ((0 != igo8_dx) && (0 != igo8_dy))
             {
-                igo8_scale_x = (float)(igo8_app_rect.right - igo8_app_rect.left) / (float)(igo8_dx);
-                igo8_scale_y = (float)(igo8_app_rect.bottom - igo8_app_rect.top) / (float)(igo8_dy);
+                igo8_scale_x = (float)(igo8_app_rect.right - igo8_app_rect.left) / igo8_dx;
+                igo8_scale_y = (float)(igo8_app_rect.bottom - igo8_app_rect.top) / igo8_dy;
             }
             else
             {
@@ -1170,14 +1123,14 @@ namespace HelloWorld
             Module1.set_mouse_rect(igo8_app_rect.left, igo8_app_rect.top, igo8_app_rect.right - igo8_app_rect.left, igo8_app_rect.bottom - igo8_app_rect.top);
         }
 
-        private void igo8_toggle_fullscreen([MarshalAs(UnmanagedType.U1)] bool fs)
+        private void igo8_toggle_fullscreen(bool fs)
         {
             igo8_fullscreen = fs;
             igo8_save_settings();
             ScalePlugin();
         }
 
-        private void igo8_close_all([MarshalAs(UnmanagedType.U1)] bool close_fl)
+        private void igo8_close_all(bool close_fl)
         {
             igo8_start_fl = false;
 

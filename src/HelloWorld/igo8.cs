@@ -38,8 +38,6 @@ namespace HelloWorld
     {
         private void igo8_start()
         {
-            Exception ex = null;
-
             WriteLog("igo8_start");
             try
             {
@@ -66,12 +64,11 @@ namespace HelloWorld
                 igo8_thread_obj = new Thread(new ThreadStart(igo8_thread_delegate));
                 igo8_thread_obj.Start();
             }
-            catch (Exception ex2) { ex = ex2; CFTools.writeError(ex.ToString()); }
+            catch (Exception ex) { CFTools.writeError(ex.ToString()); }
         }
 
         private void igo8_thread()
         {
-            Exception ex = null;
             int i;
 
             try
@@ -120,7 +117,7 @@ namespace HelloWorld
                 }
             }
             catch (ThreadAbortException) { }
-            catch (Exception ex2) { ex = ex2; CFTools.writeError(ex.ToString()); }
+            catch (Exception ex) { CFTools.writeError(ex.ToString()); }
         }
 
         private void igo8_process_panel_button(int idx)
