@@ -7,7 +7,7 @@ using static NaviRunner.Tests.Harness;
 
 namespace NaviRunner.Tests
 {
-    // Issue 3: iGO8 inside the plug-in, driven from the host.
+    // iGO8 inside the plug-in, driven from the host.
     public class Igo8Tests : HostTests
     {
         private static int ColourOf(string image)

@@ -5,7 +5,7 @@ using static NaviRunner.Tests.Harness;
 
 namespace NaviRunner.Tests
 {
-    // Issue 2: the plug-in in the host, its settings and its log.
+    // The plug-in in the host, its settings and its log.
     public class PluginTests : HostTests
     {
         [Fact]
