@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
+using System.Text.RegularExpressions;
 using ThreadExceptionEventHandler = System.Threading.ThreadExceptionEventHandler;
 using System.Windows.Forms;
 using System.Xml;
@@ -43,7 +44,8 @@ namespace NaviRunner.Tests
         public string ConfigPath { get { return Data + "Centrafuse/plugins/NaviRunner/config.xml"; } }
         public string Log { get { return Read(Data + "Centrafuse/plugins/NaviRunner/NaviRunner.log"); } }
         public string Errors { get { return Read(Data + "Centrafuse/error.log"); } }
-        public string Output { get { lock (output) return output.ToString(); } }
+        // What the host and the stand-ins print; Mono's Windows Forms prints the X11 errors it meets there too, each a block ending in a blank line.
+        public string Output { get { lock (output) return Regex.Replace(output.ToString(), @"X11 Error encountered:[\s\S]*?\n\r?\n", ""); } }
         public CFPlugin Plugin { get { return host.plugin; } }
         public Process Igo8 { get { return (Process)Field(Plugin, "igo8_proc"); } }
 
